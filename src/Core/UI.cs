@@ -27,7 +27,7 @@ namespace PELVENOR.Core
 
             // A 1x1 pixel stretched to the bar's rectangle, drawn at 0.8 alpha.
             this.texSlowMoLeft = new Texture2D(graphicsDevice, 1, 1);
-            this.texSlowMoLeft.SetData(new[] { new Color(82, 221, 212, 0.8f) });
+            this.texSlowMoLeft.SetData(new[] { new Color(82, 221, 212) * 0.8f });
 
             this._game = game;
         }

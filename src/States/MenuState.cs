@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using PELVENOR.LevelComponents.Door;
 using PELVENOR.LevelComponents;
-using PELVENOR.LevelComponents.Boxes;
 using PELVENOR.Enemies;
 
 namespace PELVENOR.States
