@@ -1,7 +1,9 @@
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using PELVENOR.Bullets;
 using PELVENOR.LevelComponents;
+using PELVENOR.States;
 using Xunit;
 
 namespace PELVENOR.Tests
@@ -79,6 +81,47 @@ namespace PELVENOR.Tests
                 // The bullet flies toward the cursor, along +X.
                 bullets.Move(0.1f, 1);
                 Assert.True(bullet._position.X > player.Collider.Center.X && bullet._position.Y == player.Collider.Center.Y);
+            });
+        }
+
+        [Fact]
+        public void LevelDrawsAFlyingBulletCentredOnItsPosition()
+        {
+            fixture.Run(game =>
+            {
+                var level = new Level(game, game.GraphicsDevice, game.Content);
+                level.Update(new GameTime());
+                Color[] Render()
+                {
+                    using (var target = new RenderTarget2D(game.GraphicsDevice, Game1.ScreenWidth, Game1.ScreenHeight))
+                    using (var spriteBatch = new SpriteBatch(game.GraphicsDevice))
+                    {
+                        game.GraphicsDevice.SetRenderTarget(target);
+                        level.Draw(new GameTime(), spriteBatch);
+                        game.GraphicsDevice.SetRenderTarget(null);
+                        var pixels = new Color[Game1.ScreenWidth * Game1.ScreenHeight];
+                        target.GetData(pixels);
+                        return pixels;
+                    }
+                }
+                Color[] without = Render();
+                // 200 pixels right of the player's centre, which the camera puts at the screen
+                // centre; aimed down, so the sprite is drawn turned a quarter.
+                Vector2 position = GameFixture.Field<Player.Player>(level, "player").Collider.Center.ToVector2() + new Vector2(200, 0);
+                GameFixture.Field<BulletController>(level, "bulletController").NewBullet(new Bullet(false, position, Vector2.Zero, position.X, position.Y + 100, game.Content.Load<Texture2D>("sprites/other/bullet")));
+                Color[] with = Render();
+
+                Vector2 sum = Vector2.Zero;
+                int count = 0;
+                for (int i = 0; i < with.Length; i++)
+                    if (with[i] != without[i])
+                    {
+                        sum += new Vector2(i % Game1.ScreenWidth + 0.5f, i / Game1.ScreenWidth + 0.5f);
+                        count++;
+                    }
+                Assert.True(count > 0);
+                Assert.True(Vector2.Distance(new Vector2(Game1.ScreenWidth / 2 + 200, Game1.ScreenHeight / 2), sum / count) < 1, $"bullet drawn centred at {sum / count}");
+                GameFixture.TakeNextState(game);
             });
         }
 

@@ -214,9 +214,9 @@ namespace PELVENOR.States
             // Draw bullets
             for (int i = 0; i < bulletController.bullets.Count; i++)
             {
-                // Origin is a quarter of the texture because the bullet is drawn at 0.5 scale,
-                // which puts the rotation centre at the middle of the drawn sprite.
-                spriteBatch.Draw(texBullet, bulletController.bullets[i]._position, null, Color.White, bulletController.bullets[i]._rotation, new Vector2(texBullet.Width / 4, texBullet.Height / 4), 0.5f, 0, 1);
+                // Origin is in unscaled texture pixels, so half the texture is the middle of the
+                // sprite drawn at 0.5 scale, and the rotation centre.
+                spriteBatch.Draw(texBullet, bulletController.bullets[i]._position, null, Color.White, bulletController.bullets[i]._rotation, new Vector2(texBullet.Width / 2, texBullet.Height / 2), 0.5f, 0, 1);
             }
 
             goal.Draw(gameTime, spriteBatch);
