@@ -26,12 +26,9 @@ namespace PELVENOR
             return (degree * MathHelper.Pi) / 180;
         }
 
-        /// <summary>
-        /// Despite the parameter name, the input is in radians; PI gives 180.
-        /// </summary>
-        public static float RadianToDegree(float degree)
+        public static float RadianToDegree(float radian)
         {
-            return (degree * 180) / MathHelper.Pi;
+            return (radian * 180) / MathHelper.Pi;
         }
 
         /// <summary>
