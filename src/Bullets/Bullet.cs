@@ -100,7 +100,7 @@ namespace PELVENOR.Bullets
         /// </summary>
         public void EnemyIntersection(Enemies.EnemyController enemyController)
         {
-            List<Bullet> theTrushList = new List<Bullet>();
+            List<Bullet> trashList = new List<Bullet>();
             for(int i = 0; i < this.bullets.Count; i++)
             {
                 if (!this.bullets[i].isEnemy)
@@ -111,7 +111,7 @@ namespace PELVENOR.Bullets
                         {
                             // This only flags the enemy. EnemyController.Move removes it later.
                             enemyController.enemies[j].isDead = true;
-                            theTrushList.Add(this.bullets[i]);
+                            trashList.Add(this.bullets[i]);
 
                             hitSound.Play();
                         }
@@ -119,7 +119,7 @@ namespace PELVENOR.Bullets
                 }
             }
 
-            foreach(Bullet b in theTrushList)
+            foreach(Bullet b in trashList)
             {
                 this.bullets.Remove(b);
             }
