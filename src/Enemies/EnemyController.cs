@@ -37,11 +37,11 @@ namespace PELVENOR.Enemies
                 throw new Exception("Not same count of positions and rotations in enemy controller!");
             }
 
-            Random seed = new Random();
+            Random random = new Random();
             for (int i = 0; i < positions.Length; i++)
             {
                 float radianRotation = Helper.DegreeToRadian(rotations[i]);
-                Texture2D selectedTex = (textures[seed.Next(0, textures.Length)]);
+                Texture2D selectedTex = textures[random.Next(0, textures.Length)];
                 // Each texture's Name must be a content asset name with a sibling asset named Name
                 // + "Reloading".
                 Texture2D selectedReloadingTex = content.Load<Texture2D>(selectedTex.Name + "Reloading");
