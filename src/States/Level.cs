@@ -208,7 +208,7 @@ namespace PELVENOR.States
             {
                 if (!enemyController.enemies[i].isDead)
                 {
-                    spriteBatch.Draw(enemyController.enemies[i].Texture, enemyController.enemies[i]._position, null, Color.White, enemyController.enemies[i]._rotation, new Vector2(enemyController.enemies[i].Texture.Width / 2, enemyController.enemies[i].Texture.Height / 2), 1f, 0, 1);
+                    spriteBatch.Draw(enemyController.enemies[i].Texture, enemyController.enemies[i]._position, null, Color.White, enemyController.enemies[i]._rotation, new Vector2(enemyController.enemies[i].Texture.Width / 2, enemyController.enemies[i].Texture.Height / 2), 1f, SpriteEffects.None, 1);
                 }
             }
             // Draw bullets
@@ -216,7 +216,7 @@ namespace PELVENOR.States
             {
                 // Origin is in unscaled texture pixels, so half the texture is the middle of the
                 // sprite drawn at 0.5 scale, and the rotation centre.
-                spriteBatch.Draw(texBullet, bulletController.bullets[i]._position, null, Color.White, bulletController.bullets[i]._rotation, new Vector2(texBullet.Width / 2, texBullet.Height / 2), 0.5f, 0, 1);
+                spriteBatch.Draw(texBullet, bulletController.bullets[i]._position, null, Color.White, bulletController.bullets[i]._rotation, new Vector2(texBullet.Width / 2, texBullet.Height / 2), 0.5f, SpriteEffects.None, 1);
             }
 
             goal.Draw(gameTime, spriteBatch);
