@@ -198,7 +198,7 @@ namespace PELVENOR.States
                     {
                         // Cell (x, y) is drawn at 32 pixels per cell, so one 2x2 tile covers 64x64
                         // pixels.
-                        spriteBatch.Draw(texWalls[levelStructure[x, y] - 1], new Vector2(x * 32, y * 32), Color.White);
+                        spriteBatch.Draw(texWalls[levelStructure[x, y] - 1], new Vector2(x * LevelReader.CellSize, y * LevelReader.CellSize), Color.White);
                     }
                 }
             }
