@@ -109,7 +109,7 @@ namespace PELVENOR.States
             bulletController = new BulletController(colliders, content);
             player = new Player.Player(new Vector2(100, 600), graphicsDevice, content, game, bulletController, colliders, levelStructure);
             enemyController = new EnemyController(enemyPositions, enemyDirections, texEnemy, content, colliders, player, levelStructure);
-            camera = new Core.Camera();
+            camera = new Camera();
             goal = new Goal(new Vector2(2100, 450), game, _graphicsDevice, _content, player, enemyController, Helper.DegreeToRadian(100));
 
             // The mute flag lives on Game1, so it carries over between levels; music and sound

@@ -23,7 +23,7 @@ namespace PELVENOR.States
         private Texture2D texBullet;
 
         // Buttons
-        private PELVENOR.Controls.MuteButton muteButton;
+        private MuteButton muteButton;
 
         // Door (for artistic purpose)
         private List<PELVENOR.LevelComponents.LevelComponents> levelComponents;
@@ -113,7 +113,7 @@ namespace PELVENOR.States
 
             // The unmuted texture is passed first, which matches usingTex1 being true while sound
             // is on.
-            muteButton = new PELVENOR.Controls.MuteButton(unmuteButtonTextures, muteButtonTextures, buttonFont)
+            muteButton = new MuteButton(unmuteButtonTextures, muteButtonTextures, buttonFont)
             {
                 Position = new Vector2(1196, 20)
             };
